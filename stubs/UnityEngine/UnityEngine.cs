@@ -104,6 +104,9 @@ namespace UnityEngine
 			return copy;
 		}
 
+		public static T[] FindObjectsOfType<T>() where T : Component =>
+			PlayerLoop.objects.Where(g => g.active).SelectMany(g => g.components).OfType<T>().ToArray();
+
 		/// <summary>Takes effect at the end of the frame.</summary>
 		public static void Destroy(Object o) => PlayerLoop.doomed.Add(o);
 	}
