@@ -130,6 +130,10 @@ public class ShooterTests
 		Assert.Empty(events);
 		Tap(s.handler);
 		Assert.Equal((loaded, waiting, "swap"), (s.Loaded, s.Waiting, events.Single()));
+		Scene.Press(0, 2);
+		Scene.Release();
+		Tap(s.factory);
+		Assert.Equal((loaded, waiting), (s.Loaded, s.Waiting));
 	}
 
 	[Fact]

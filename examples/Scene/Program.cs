@@ -47,12 +47,18 @@ Scene.Press(1, -3.1f);
 Show("2 aim under 0.3 above the shooter");
 Scene.Press(2.5f, -1.3f);
 Show("2 aim past the right wall");
+Scene.Press(1, -3.1f);
 Scene.Release();
 s.events.pointerOverUI = true;
 Scene.Press(1, 2);
 Show("2 aim over UI");
 s.events.pointerOverUI = false;
 Scene.Release();
+
+Tap(s.factory);
+Show("4 tap on the waiting bubble");
+Tap(s.handler);
+Show("4 tap on the loaded bubble");
 
 Scene.Press(0, 2);
 Scene.Release();
@@ -68,10 +74,6 @@ Scene.Release();
 PlayerLoop.Run(0.5f);
 Show("3 dragged under the shooter and released");
 
-Tap(s.factory);
-Show("4 tap on the waiting bubble");
-Tap(s.handler);
-Show("4 tap on the loaded bubble");
 
 BubbleController.listBubbleTypes.Remove(s.Loaded.bubbleType);
 shooter.Change2BubblesType();
