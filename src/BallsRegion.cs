@@ -30,13 +30,13 @@ public class BallsRegion : MonoBehaviour {
 	public bool IsCollidingWithSmallBubbleRay(out int index, Ray ray){
 		index = -1;
 		float nearest = float.MaxValue;
+		float radius2 = colliderRadius * colliderRadius;
 		foreach(Bubble bubble in bubbles){
 			Vector3 toCenter = bubble.transform.position - ray.origin;
 			float along = Vector3.Dot(toCenter, ray.direction);
-			float miss = Vector3.Dot(toCenter, toCenter) - along * along;
-			float hit = along - Mathf.Sqrt(colliderRadius * colliderRadius - miss);
-			if(along > 0 && miss < colliderRadius * colliderRadius && hit < nearest)
-				nearest = hit;
+			float miss2 = Vector3.Dot(toCenter, toCenter) - along * along;
+			if(along > 0 && miss2 < radius2)
+				nearest = System.Math.Min(nearest, along - Mathf.Sqrt(radius2 - miss2));
 		}
 		if(nearest == float.MaxValue)
 			return false;
