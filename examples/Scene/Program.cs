@@ -74,7 +74,6 @@ Scene.Release();
 PlayerLoop.Run(0.5f);
 Show("3 dragged under the shooter and released");
 
-
 BubbleController.listBubbleTypes.Remove(s.Loaded.bubbleType);
 shooter.Change2BubblesType();
 Show($"5 colours {string.Join(",", BubbleController.listBubbleTypes)}, recoloured");

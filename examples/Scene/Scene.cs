@@ -12,7 +12,7 @@ public class Scene
 	public Kamparto kamparto;
 	public BallsRegion region;
 	public SmallBallSpawner spawner;
-	public Animator goalAnim, dragonAnim;
+	public Animator goalAnim;
 	public Hexagon[] hexagons;
 	public Transform handler, factory;
 	public Transform[] boosters;
@@ -92,8 +92,7 @@ public class Scene
 		s.handler = Obj("BubbleHandler", 0, -3.1f, null, "BubbleHandler").transform;
 		s.factory = Obj("Factory", -1, -3.6f).transform;
 		GameObject dragon = Obj("Dragon", 0.6f, -3.1f);
-		s.dragonAnim = dragon.AddComponent<Animator>();
-		s.dragonAnim.clips["throw"] = (0.4f, "EndThrowing");
+		dragon.AddComponent<Animator>().clips["throw"] = (0.4f, "EndThrowing");
 		s.dragon = dragon.AddComponent<Dragon>();
 		GameObject spawner = Obj("SmallBallSpawner", 0, -3.3f);
 		s.spawner = spawner.AddComponent<SmallBallSpawner>();

@@ -285,7 +285,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Input.NextFrame();
-			List<MonoBehaviour> live = objects.Where(g => g.active).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
+			List<MonoBehaviour> live = Object.FindObjectsOfType<MonoBehaviour>().ToList();
 			live.ForEach(Wake);
 			foreach (MonoBehaviour m in live) if (!m.started) { m.started = true; Call(m, "Start"); }
 			foreach (MonoBehaviour m in live) Call(m, "Update");
