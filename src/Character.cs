@@ -18,6 +18,7 @@ public class Character : MonoBehaviour {
 	protected Transform 		goalLogo;
 	protected Animator			anim;
 	private Vector3 			originalPos;
+	private bool				nudging;
 
 	protected virtual void Awake() {
 		anim = GetComponent<Animator>();
@@ -27,8 +28,10 @@ public class Character : MonoBehaviour {
 	public void MoveAbitThenReturn(Vector3 direction, float distance){
 		Vector3 pos = transform.localPosition + (direction * distance);
 		// Stored before the tween starts so the return leg goes to the pre-nudge spot. A second
-		// nudge begun mid-tween would store a displaced position instead.
-		originalPos = CUtils.CopyVector3(transform.localPosition);
+		// nudge begun mid-tween keeps the first one's spot.
+		if(!nudging)
+			originalPos = CUtils.CopyVector3(transform.localPosition);
+		nudging = true;
 		
 		// The nudge takes 0.12s out and 0.12s back. iTween calls MoveReturn and then
 		// CompleteMovingEffect by name through SendMessage, so renaming either method silently
@@ -39,6 +42,7 @@ public class Character : MonoBehaviour {
 		iTween.MoveTo(gameObject, iTween.Hash("position", originalPos, "islocal", true, "easeType", iTween.EaseType.easeOutSine, "time", 0.12f, "oncomplete", "CompleteMovingEffect"));
 	}
 	private void CompleteMovingEffect(){
+		nudging = false;
 		if(onCompleteMovingEffect != null)
 			onCompleteMovingEffect(this);
 	}
@@ -69,6 +73,7 @@ public class Character : MonoBehaviour {
 	}
 
 	public void StopMoveEffect(){
+		nudging = false;
 		iTween.Stop(gameObject);
 	}
 }

@@ -34,10 +34,15 @@ public class CharacterTests
 		Assert.Equal((start.x, "nudged"), (hexagon.transform.position.x, events[0]));
 		hexagon.MoveAbitThenReturn(Vector3.right, 0.3f);
 		PlayerLoop.Run(0.05f);
+		hexagon.MoveAbitThenReturn(Vector3.right, 0.3f);
+		PlayerLoop.Run(0.3f);
+		Assert.Equal((start.x, 2), (hexagon.transform.position.x, events.Count));
+		hexagon.MoveAbitThenReturn(Vector3.right, 0.3f);
+		PlayerLoop.Run(0.05f);
 		hexagon.StopMoveEffect();
 		float x = hexagon.transform.position.x;
 		PlayerLoop.Run(0.5f);
-		Assert.Equal((x, 1), (hexagon.transform.position.x, events.Count));
+		Assert.Equal((x, 2), (hexagon.transform.position.x, events.Count));
 		Assert.InRange(x, start.x + 0.1f, start.x + 0.29f);
 	}
 
