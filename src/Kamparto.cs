@@ -9,7 +9,7 @@ public class Kamparto : Character {
 		
 
 	private Kamparto () {
-		characterType = 3;
+		characterType = KAMPARTO;
 	}
   
     protected override void Awake() {
