@@ -268,7 +268,7 @@ public class BallShooter : MonoBehaviour
         return type;
     }
 
-    public Bubble CreateNewRandomBubble(int place = 0)
+    public Bubble CreateNewRandomBubble(int place = FACTORY_PLACE)
     {
         int type = GetNewRandomBubbleType();
         return CreateNewBubble(type, place);
@@ -278,18 +278,18 @@ public class BallShooter : MonoBehaviour
     /// Place 0 is the factory, in the EMPTY state. Place 1 sits just above the shooter, READY and
     /// unparented. Any other value leaves state, layer and parent as instantiated.
     /// </summary>
-    public Bubble CreateNewBubble(int type, int place = 0)
+    public Bubble CreateNewBubble(int type, int place = FACTORY_PLACE)
     {
         Bubble bubble = (Bubble)Instantiate(Bubble);
         bubble.SetBubbleType(type);
-        if (place == 0)
+        if (place == FACTORY_PLACE)
         {
             bubble.state = BubbleState.EMPTY;
             bubble.gameObject.layer = LayerMask.NameToLayer("Bubble_Factory");
             bubble.transform.SetParent(factory);
             bubble.transform.localPosition = Vector3.zero;
         }
-        else if (place == 1)
+        else if (place == DRAGON_PLACE)
         {
             bubble.transform.position = transform.position + new Vector3(0, 0.1f, 0);
             bubble.state = BubbleState.READY;
