@@ -322,11 +322,11 @@ public class BallShooter : MonoBehaviour
         movingBooster = bubble;
 
         // The trail angle is measured from the right axis and flipped by height. Example: with
-        // dest straight above dep, utils is (0,-d), giving 90, and 90 is kept because dest is
+        // dest straight above dep, offset is (0,-d), giving 90, and 90 is kept because dest is
         // higher.
-        Vector3 utils = dep.position - dest.position;
-        utils.z = 0;
-        float degree = Vector3.Angle(Vector3.right, utils);
+        Vector3 offset = dep.position - dest.position;
+        offset.z = 0;
+        float degree = Vector3.Angle(Vector3.right, offset);
         degree = dest.position.y > dep.position.y ? degree : -degree;
 
 
