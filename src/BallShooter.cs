@@ -182,8 +182,8 @@ public class BallShooter : MonoBehaviour
                 if (bubble2 != null && bubble1 != null && !bubble1.IsBooster())
                 {
                     float dis = Vector3.Distance(mousePos, bubble2.transform.position);
-                    // A tap counts when it is within 0.3490909 world units of the bubble centre.
-                    if (dis < 0.3490909f)
+                    // A tap counts when it is within one bubble radius of its centre.
+                    if (dis < Bubble.RADIUS)
                     {
                         swapped = true;
                         SwapBubbles();
@@ -193,7 +193,7 @@ public class BallShooter : MonoBehaviour
                 if (bubble1 != null && !swapped)
                 {
                     float dis = Vector3.Distance(mousePos, bubble1.transform.position);
-                    if (dis < 0.3490909f)
+                    if (dis < Bubble.RADIUS)
                     {
                         if (bubble1.IsBooster())
                         {
